@@ -56,6 +56,11 @@ namespace SVCD2DVD
 			this.progressBarItem.ChunkColor=Color.Blue;
 			this.progressBarItem.ChunkColor2=Color.DodgerBlue;
 
+			this.neroclass.OnWaitCD += new NEROLib._INeroEvents_OnWaitCDEventHandler(this.OnWaitCD);
+			this.neroclass.OnWaitCDDone += new NEROLib._INeroEvents_OnWaitCDDoneEventHandler(this.OnWaitCDDone);
+			this.neroclass.OnWaitCDMediaInfo += new NEROLib._INeroEvents_OnWaitCDMediaInfoEventHandler(this.OnWaitCDMediaInfo);
+			this.neroclass.OnWaitCDReminder += new NEROLib._INeroEvents_OnWaitCDReminderEventHandler(this.OnWaitCDReminder);
+			this.neroclass.OnNonEmptyCDRW += new NEROLib._INeroEvents_OnNonEmptyCDRWEventHandler(this.OnNonEmptyCDRW);
 		}
 
 		/// <summary>
@@ -244,6 +249,19 @@ namespace SVCD2DVD
 				if (drv.DeviceName == DeviceName) 
 					ndrive = drv;
 			}
+			this.ndrive.OnProgress += new NEROLib._INeroDriveEvents_OnProgressEventHandler(this.OnProgress);
+			this.ndrive.OnAddLogLine += new NEROLib._INeroDriveEvents_OnAddLogLineEventHandler(this.OnAddLogLine);
+			this.ndrive.OnSetPhase += new NEROLib._INeroDriveEvents_OnSetPhaseEventHandler(this.OnSetPhase);
+			this.ndrive.OnDoneBurn += new NEROLib._INeroDriveEvents_OnDoneBurnEventHandler(this.OnDoneBurn);
+			this.ndrive.OnDoneErase += new NEROLib._INeroDriveEvents_OnDoneEraseEventHandler(this.OnDoneErase);
+		}
+		public void StartBurn()
+		{
+			// the disc holds a VIDEO_TS folder with the chosen folder's files
+			this.dvdFS = new NEROLib.NeroFileSystemDescContainer();
+			foreach (string file in System.IO.Directory.GetFiles(this.DVDFolder))
+				this.dvdFS.AddFile(System.IO.Path.Combine("VIDEO_TS", System.IO.Path.GetFileName(file)), file);
+			BurnDVD();
 		}
 		private void BurnDVD()
 		{
@@ -345,7 +363,6 @@ namespace SVCD2DVD
 			if(TExecProcess != null && TExecProcess.IsAlive)
 			{
 				frmAlert.Close();
-				TExecProcess.Abort();
 			}
 		}
 
