@@ -165,9 +165,9 @@ namespace NEROLib
 
 		public void BurnFileSystemContent(NeroFileSystemDescContainer FileSystem, NERO_BURN_FLAGS Flags, int Speed, NERO_MEDIA_TYPE MediaType)
 		{
+			this.nero.Aborted = false;
 			this.Start(delegate
 			{
-				this.nero.Aborted = false;
 				if (!this.DeviceReady)
 					this.nero.WaitForDisc(this.context, this);
 				this.Raise(this.OnDoneBurn, this.Burn(FileSystem, Flags, Speed));
