@@ -115,6 +115,34 @@ namespace NeroBurner.Tests
 		}
 
 		[Fact]
+		public void BurnRefusesAFolderNotNamedVIDEO_TS()
+		{
+			Directory.CreateDirectory(this.drive);
+			string shown = null;
+			Run(new string[] { Path.GetDirectoryName(this.videoTS) }, delegate(Form form)
+			{
+				Timer closer = new Timer();
+				closer.Tick += delegate
+				{
+					foreach (Form box in Application.OpenForms)
+						if (box != form)
+						{
+							shown = box.Text;
+							closer.Dispose();
+							box.Close();
+							break;
+						}
+				};
+				closer.Start();
+				Find<Button>(form, "btnBurn").PerformClick();
+				Assert.True(Find<Button>(form, "btnBurn").Enabled);
+				return true;
+			});
+			Assert.Equal("Nero Burner Error", shown);
+			Assert.Empty(Directory.GetFileSystemEntries(this.drive));
+		}
+
+		[Fact]
 		public void BurnWritesTheFolderOntoTheDisc()
 		{
 			Directory.CreateDirectory(this.drive);
