@@ -62,8 +62,10 @@ namespace ShellExtension
 
 		public int QueryContextMenu(IntPtr hMenu, uint indexMenu, uint idCmdFirst, uint idCmdLast, uint uFlags)
 		{
+			if (!this.folder.ToUpper().EndsWith("VIDEO_TS"))
+				return 0;
 			RegistryKey key = Registry.LocalMachine.OpenSubKey(CommandsKey, false);
-			if (key == null || !this.folder.ToUpper().EndsWith("VIDEO_TS"))
+			if (key == null)
 				return 0;
 			this.commands = key.GetSubKeyNames();
 			key.Close();
