@@ -363,6 +363,7 @@ namespace SVCD2DVD
 			if(TExecProcess != null && TExecProcess.IsAlive)
 			{
 				frmAlert.Close();
+				TExecProcess.Abort();
 			}
 		}
 
@@ -440,6 +441,12 @@ namespace SVCD2DVD
 			this.frmAlert.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 			this.frmAlert.Text = base.ParentForm.Text;
 			this.frmAlert.ResumeLayout(false);
+			// shown by the window's thread, as Mono draws text safely on one thread only
+			this.Invoke(new MethodInvoker(this.ShowAlert));
+		}
+
+		private void ShowAlert()
+		{
 			this.frmAlert.ShowDialog(this);
 		}
 
