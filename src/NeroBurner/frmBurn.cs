@@ -201,7 +201,7 @@ namespace NeroBurner
 			foreach (string dvddrive in burnDVDVideo.GetNeroDrives)
 				cmbDrives.Items.Add(dvddrive);
 
-			cmbDrives.SelectedIndex = 0;
+			if (cmbDrives.Items.Count > 0) cmbDrives.SelectedIndex = 0;
 			cbEject.Checked = burnDVDVideo.EjectAfterBurn;
 
 		
@@ -250,6 +250,12 @@ namespace NeroBurner
 			if (!burnDVDVideo.DVDFolder.ToUpper().EndsWith("VIDEO_TS")) 
 			{
 				MessageBox.Show("No VIDEO_TS folder selected","Nero Burner Error",MessageBoxButtons.OK,MessageBoxIcon.Error);
+				return;
+			}
+
+			if (cmbDrives.SelectedItem == null) 
+			{
+				MessageBox.Show("No DVD drive selected","Nero Burner Error",MessageBoxButtons.OK,MessageBoxIcon.Error);
 				return;
 			}
 

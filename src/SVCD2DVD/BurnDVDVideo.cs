@@ -312,6 +312,7 @@ namespace SVCD2DVD
 			}
 			else if (NEEDTOERASE == true)
 			{
+				NEEDTOERASE = false;
 				WriteLogLine(string.Format("Erasing RW disc. This will take approximately {0} minutes",(ndrive.get_CDRWErasingTime(true)/60)));
 				ndrive.EraseDisc(true,NEROLib.NERO_ERASE_MODE.NERO_ERASE_FULL);
 			}

@@ -1,7 +1,8 @@
 // Stand-in for Nero's burning engine (the COM library NEROLib) and the burner drives, which can't be had here.
 // It is not Nero: each drive stands for a folder on this machine, which is its disc, and a burn writes the
 // described files into that folder at a DVD drive's pace. NEROLIB_DRIVES names the drives' folders (separated
-// by the path separator); with no setting there is one drive on NeroBurnerDrive under the temp folder.
+// by the path separator; a lone separator names none); with no setting there is one drive on NeroBurnerDrive
+// under the temp folder.
 // A missing folder is an empty drive. Events arrive on the thread that started the work, as COM's would.
 using System;
 using System.Collections.Generic;
@@ -61,7 +62,7 @@ namespace NEROLib
 			if (string.IsNullOrEmpty(setting))
 				setting = Path.Combine(Path.GetTempPath(), "NeroBurnerDrive");
 			NeroDrivesClass drives = new NeroDrivesClass();
-			foreach (string folder in setting.Split(Path.PathSeparator))
+			foreach (string folder in setting.Split(new char[] { Path.PathSeparator }, StringSplitOptions.RemoveEmptyEntries))
 				drives.Add(new NeroDrive(this, folder));
 			return drives;
 		}
@@ -116,6 +117,8 @@ namespace NEROLib
 	{
 		// a 16x DVD writer, in KB/s
 		private const int MaximumSpeed = 16 * 1385;
+		// a single-layer DVD, in bytes
+		private const long Capacity = 4700000000L;
 
 		public event _INeroDriveEvents_OnProgressEventHandler OnProgress;
 		public event _INeroDriveEvents_OnAddLogLineEventHandler OnAddLogLine;
@@ -146,7 +149,7 @@ namespace NEROLib
 		// seconds to erase a whole 4.7 GB rewritable DVD at 1x
 		public int get_CDRWErasingTime(bool Entire)
 		{
-			return (int)(4700000000L / (1385 * 1024));
+			return (int)(Capacity / (1385 * 1024));
 		}
 
 		public void EjectCD()
@@ -226,6 +229,11 @@ namespace NEROLib
 			long total = 0, written = 0;
 			foreach (string source in fileSystem.Files.Values)
 				total += new FileInfo(source).Length;
+			if (total > Capacity)
+			{
+				this.Log("The files don't fit on the disc");
+				return NERO_BURN_ERROR.NERO_BURN_FAILED;
+			}
 			int rate = speed > 0 ? speed : MaximumSpeed, percent = 0;
 			byte[] buffer = new byte[65536];
 			Stopwatch clock = Stopwatch.StartNew();

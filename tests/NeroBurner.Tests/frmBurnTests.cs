@@ -114,12 +114,16 @@ namespace NeroBurner.Tests
 			});
 		}
 
-		[Fact]
-		public void BurnRefusesAFolderNotNamedVIDEO_TS()
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void BurnRefusesAFolderNotNamedVIDEO_TSOrAMachineWithNoDrive(bool noDrive)
 		{
 			Directory.CreateDirectory(this.drive);
+			if (noDrive)
+				Environment.SetEnvironmentVariable("NEROLIB_DRIVES", Path.PathSeparator.ToString());
 			string shown = null;
-			Run(new string[] { Path.GetDirectoryName(this.videoTS) }, delegate(Form form)
+			Run(new string[] { noDrive ? this.videoTS : Path.GetDirectoryName(this.videoTS) }, delegate(Form form)
 			{
 				Timer closer = new Timer();
 				closer.Tick += delegate
@@ -191,6 +195,18 @@ namespace NeroBurner.Tests
 			Assert.Contains("DVD burned sucessfully", log);
 			Assert.False(File.Exists(Path.Combine(this.drive, "OLD.TXT")));
 			this.AssertOnDisc(this.drive);
+		}
+
+		[Fact]
+		public void AFailedBurnAfterTheEraseEndsTheBurn()
+		{
+			Directory.CreateDirectory(this.drive);
+			File.WriteAllText(Path.Combine(this.drive, "OLD.TXT"), "old");
+			using (FileStream large = File.Create(Path.Combine(this.videoTS, "VTS_01_2.VOB")))
+				large.SetLength(5000000000L);
+			string log = this.Burn(delegate { }, delegate { });
+			Assert.Contains("DVD(RW) erased sucessfully", log);
+			Assert.Contains("DVD NOT burned sucessfully", log);
 		}
 
 		[Fact]
