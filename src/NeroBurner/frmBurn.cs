@@ -209,16 +209,16 @@ namespace NeroBurner
 			// test shell integration status
 			{
 				RegistryKey localMachine = Registry.LocalMachine;
-				RegistryKey FolderContextMenu = localMachine.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Shell Extensions\Approved",false);
-				RegistryKey NeroC = localMachine.OpenSubKey(@"Software\TalneNex\NeroBurner\Burn with NeroBurner",false);
+				RegistryKey ApprovedExtensions = localMachine.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Shell Extensions\Approved",false);
+				RegistryKey BurnCommand = localMachine.OpenSubKey(@"Software\TalneNex\NeroBurner\Burn with NeroBurner",false);
 			
-				if (FolderContextMenu.GetValue("{82C62DC5-1A4B-43ec-92C8-571410996B45}") != null &&
-						NeroC != null && NeroC.GetValue("") != null) 
+				if (ApprovedExtensions.GetValue("{82C62DC5-1A4B-43ec-92C8-571410996B45}") != null &&
+						BurnCommand != null && BurnCommand.GetValue("") != null) 
 				{
 					cbShellIntegration.Checked = true;
 				}
 
-				FolderContextMenu.Close();
+				ApprovedExtensions.Close();
 			}
 
 
