@@ -226,7 +226,7 @@ namespace SVCD2DVD
 		}
 		#endregion
 
-		private void GetRecoderList()
+		private void GetRecorderList()
 		{
 			ndrives = (NEROLib.NeroDrivesClass)neroclass.GetDrives(NEROLib.NERO_MEDIA_TYPE.NERO_MEDIA_DVD_ROM);
 		}
@@ -234,7 +234,7 @@ namespace SVCD2DVD
 		{
 			get
 			{
-				GetRecoderList();
+				GetRecorderList();
 				ArrayList arrDrives = new ArrayList();
 				foreach (NEROLib.NeroDrive drv in ndrives)
 					arrDrives.Add(drv.DeviceName);
