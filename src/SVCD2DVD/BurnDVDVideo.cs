@@ -265,8 +265,6 @@ namespace SVCD2DVD
 		}
 		private void BurnDVD()
 		{
-			int i = Convert.ToInt32(ndrive.DeviceReady);
-			
 			NEROLib.NERO_BURN_FLAGS flags = 	NEROLib.NERO_BURN_FLAGS.NERO_BURN_FLAG_WRITE	|
 												NEROLib.NERO_BURN_FLAGS.NERO_BURN_FLAG_DETECT_NON_EMPTY_CDRW|
 												NEROLib.NERO_BURN_FLAGS.NERO_BURN_FLAG_CD_TEXT_IS_JAPANESE|
@@ -308,9 +306,9 @@ namespace SVCD2DVD
 			if (StatusCode == NERO_BURN_ERROR.NERO_BURN_OK) 
 			{
 				WriteLogLine("DVD burned sucessfully");
-				if (EjectAfterBurn != false) ndrive.EjectCD();
+				if (EjectAfterBurn) ndrive.EjectCD();
 			}
-			else if (NEEDTOERASE == true)
+			else if (NEEDTOERASE)
 			{
 				NEEDTOERASE = false;
 				WriteLogLine(string.Format("Erasing RW disc. This will take approximately {0} minutes",(ndrive.get_CDRWErasingTime(true)/60)));
@@ -453,7 +451,7 @@ namespace SVCD2DVD
 
 		private void StartThread(ThreadStart threadStart)
 		{
-			TExecProcess = new System.Threading.Thread(new ThreadStart(threadStart));
+			TExecProcess = new System.Threading.Thread(threadStart);
 			TExecProcess.Name="Burn Process execution thread";
 			TExecProcess.IsBackground = true;
 			TExecProcess.Start();
